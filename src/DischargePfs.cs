@@ -125,9 +125,7 @@ namespace LANNOLOR.Discharge.Data
         public string ResultFileName
         {
             get { return m_ResultFileName; }
-            // Unlike the other properties, this setter writes the field directly and skips
-            // SetPropertyField.
-            set { m_ResultFileName = value; }
+            set { SetPropertyField(ref m_ResultFileName, value); }
         }
 
         public DischargePfs(RootPfs controller)
@@ -237,9 +235,7 @@ namespace LANNOLOR.Discharge.Data
             // folder check is reached.
             if (String.IsNullOrEmpty(m_ResultFileName))
             {
-                // This error goes through AddError, while the folder error below goes into
-                // errorMessages. Callers that read only one of them will not see both messages.
-                AddError("The output discharge file name cannot be empty.");
+                errorMessages.Add("The output discharge file name cannot be empty.");
                 isValid = false;
             }
             else
